@@ -1,0 +1,92 @@
+using System;
+using System.Security.Cryptography;
+using System.IO;
+using System.Text;
+
+public static class CryptHelper
+{
+    /// <summary>
+    /// AES密钥向量
+    /// </summary>
+    private static byte[] _aes_key = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+
+    /// <summary>
+    /// AES加密算法
+    /// </summary>
+    /// <param name="inputByteArray">待加密的字节数组</param>
+    /// <param name="strKey">密钥字符串</param>
+    /// <returns>加密后的数据字节数组</returns>
+    public static byte[] AESEncrypt(byte[] inputByteArray, string strKey)
+    {
+        try
+        {
+            SymmetricAlgorithm des = Rijndael.Create();
+            des.Key = Encoding.UTF8.GetBytes(strKey);
+            des.IV = _aes_key;
+
+            byte[] cipherBytes = null;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write))
+                {
+                    cs.Write(inputByteArray, 0, inputByteArray.Length);
+                    cs.FlushFinalBlock();
+                    cipherBytes = ms.ToArray();//得到加密后的字节数组
+                    cs.Close();
+                    ms.Close();
+                }
+            }
+            return cipherBytes;
+        }
+        catch
+        {
+            return inputByteArray;
+        }
+    }
+
+    /// <summary>
+    /// AES解密
+    /// </summary>
+    /// <param name="cipherText">被加密的明文</param>
+    /// <param name="strKey">密钥</param>
+    /// <returns>明文</returns>
+    public static byte[] AESDecrypt(byte[] cipherText, string strKey)
+    {
+        try
+        {
+            SymmetricAlgorithm des = Rijndael.Create();
+            des.Key = System.Text.Encoding.UTF8.GetBytes(strKey);
+            des.IV = _aes_key;
+
+            byte[] inputByteArray = new byte[cipherText.Length];
+            using (MemoryStream ms = new MemoryStream(cipherText))
+            {
+                using (CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Read))
+                {
+                    cs.Read(inputByteArray, 0, inputByteArray.Length);
+                    cs.Close();
+                    ms.Close();
+                }
+            }
+            return inputByteArray;
+        }
+        catch
+        {
+            return cipherText;
+        }
+    }
+
+    /// <summary>
+    /// MD5算法加密
+    /// </summary>
+    /// <param name="inputString">待加密字符串</param>
+    /// <returns>16进制32位数加密后的字符串</returns>
+    public static string MD5(string inputString)
+    {
+        using (var md5 = System.Security.Cryptography.MD5.Create())
+        {
+            string encryptResult = BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(inputString))).Replace("-", "").ToLower();
+            return encryptResult;
+        }
+    }
+}
