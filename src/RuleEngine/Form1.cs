@@ -361,7 +361,7 @@ namespace RuleEngine {
 			foreach (String s in names) {
 
 				Bitmap bmp1 = ShapeImage.LogicFlow(rules, points, s);
-				bmp1.Save(Application.StartupPath + "\\Images\\" + (m) + ".png", System.Drawing.Imaging.ImageFormat.Png);
+				bmp1.Save(Application.StartupPath + "/Images/" + (m) + ".png", System.Drawing.Imaging.ImageFormat.Png);
 				sb.AppendLine("<img id=\"flow_graph\" name=\"flow_graph\" src=\"file:///" + Application.StartupPath.Replace("\\", "/") + "/Images/" + (m) + ".png\" border=\"0\" style=\"display:;\">");
 
 				m++;
@@ -457,7 +457,7 @@ namespace RuleEngine {
 
 			Bitmap bmp2 = ShapeImage.LogicFlow(rules, null, si.Name);
 			// The single graph always goes to 0.png, separate from BianZheng's 1.png and up.
-			bmp2.Save(Application.StartupPath + "\\Images\\0.png", System.Drawing.Imaging.ImageFormat.Png);
+			bmp2.Save(Application.StartupPath + "/Images/0.png", System.Drawing.Imaging.ImageFormat.Png);
 			sb.AppendLine("<img id=\"flow_graph\" name=\"flow_graph\" src=\"file:///" + Application.StartupPath.Replace("\\", "/") + "/Images/0.png\" border=\"0\" style=\"display:;\">");
 
 			sb.AppendLine("</div>");

@@ -288,7 +288,7 @@ namespace DRAROVO.AI.RuleEngine
                         f1.Type = NodeStyle.Link;
                         f1.Background = Color.White;
                         f1.BrushColor = Color.BlueViolet;
-                        f1.BoardWidth = syt.Weight;
+                        f1.BoardWidth = (float)syt.Weight;
                         f1.Name = "$" + st1.Name + "." + syt.Name + " - " + syt.Name + "$";
                         f1.Purename = st.Name;
                         f1.From = new Point(v2.Location.Left + v2.Location.Width, v2.Location.Top + v2.Location.Height / 2);
@@ -315,7 +315,7 @@ namespace DRAROVO.AI.RuleEngine
                             f1.Type = NodeStyle.Link;
                             f1.Background = Color.White;
                             f1.BrushColor = Color.LightGray;
-                            f1.BoardWidth = syt.Weight;
+                            f1.BoardWidth = (float)syt.Weight;
                             f1.Name = "$" + v1.Name + " - " + v2.Name + "$";
                             f1.Purename = st.Name;
                             f1.From = new Point(v1.Location.Left + v1.Location.Width, v1.Location.Top + v1.Location.Height / 2);

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-public static class EncodingFileHelper
+public static class DocumentHelper
 {
     #region string  Load
     /// <summary>
@@ -16,7 +16,7 @@ public static class EncodingFileHelper
             throw new Exception("CAN NOT FOUND FILE " + filename);
         }
 
-        System.Text.Encoding endcode = EncodingFileHelper.GetType(filename);
+        System.Text.Encoding endcode = DocumentHelper.GetType(filename);
 
         try
         {
