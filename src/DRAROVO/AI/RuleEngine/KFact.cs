@@ -46,6 +46,10 @@ namespace DRAROVO.AI.RuleEngine
             try
             {
                 Items = JsonConvert.DeserializeObject<List<FactInfo>>(DocumentHelper.Load(filename));
+                foreach (FactInfo fi in Items)
+                {
+                    if (HashAll[fi.All] == null) Index(fi);
+                }
             }
             catch (Exception e)
             {
@@ -66,7 +70,7 @@ namespace DRAROVO.AI.RuleEngine
             if (fi.Ability.Length < 1) return false;
             if (HashAll[fi.All] != null) return false;
             Items.Add(fi);
-            HashAll.Add(fi.All, fi);
+            Index(fi);
             if (predicate == "是")
             {
                 if (HashEntity[entity] == null)
@@ -82,6 +86,13 @@ namespace DRAROVO.AI.RuleEngine
                 }
             }
             return true;
+        }
+
+        private static void Index(FactInfo fi)
+        {
+            HashAll.Add(fi.All, fi);
+            HashItem[fi.Id] = fi;
+            HashAbility[fi.Right] = (HashAbility[fi.Right] == null) ? fi.Id : HashAbility[fi.Right] + KCommon.SplitString + fi.Id;
         }
 
         private static void BuildMap()
