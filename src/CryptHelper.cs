@@ -59,15 +59,18 @@ public static class CryptHelper
             des.IV = _aes_key;
 
             byte[] inputByteArray = new byte[cipherText.Length];
+            int count = 0;
             using (MemoryStream ms = new MemoryStream(cipherText))
             {
                 using (CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Read))
                 {
-                    cs.Read(inputByteArray, 0, inputByteArray.Length);
+                    int n;
+                    while ((n = cs.Read(inputByteArray, count, inputByteArray.Length - count)) > 0) count += n;
                     cs.Close();
                     ms.Close();
                 }
             }
+            Array.Resize(ref inputByteArray, count);
             return inputByteArray;
         }
         catch

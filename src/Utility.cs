@@ -146,7 +146,7 @@ public static class StringHelper
     {
         if (hex.Length == 2)
         {
-            return Encoding.Unicode.GetString(new byte[] { byte.Parse(hex, NumberStyles.HexNumber) });
+            return Encoding.Unicode.GetString(new byte[] { byte.Parse(hex, NumberStyles.HexNumber), 0 });
         }
         else if (hex.Length == 4)
         {
@@ -262,7 +262,7 @@ public static class StringHelper
     /// <returns></returns>
     public static string QJ2BJ(string buf)
     {
-        for (int i = 13; i < StringHelper.ctx.Length; i++)
+        for (int i = 12; i < StringHelper.ctx.Length; i++)
         {
             buf = buf.Replace(StringHelper.ctx.Substring(i, 1), StringHelper.etx.Substring(i, 1));
         }
