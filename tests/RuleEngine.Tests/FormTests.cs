@@ -62,6 +62,7 @@ public class FormTests
     {
         using (Form1 form = new Form1())
         {
+            // Mono's MessageBox is a form of its own that keeps its text in msgbox_text.
             string text = null;
             Timer closer = new Timer { Interval = 100 };
             closer.Tick += delegate
