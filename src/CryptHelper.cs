@@ -38,9 +38,9 @@ public static class CryptHelper
             }
             return cipherBytes;
         }
-        catch
+        catch (Exception e)
         {
-            return inputByteArray;
+            throw new CryptographicException("CryptHelper.AESEncrypt:" + e.Message, e);
         }
     }
 
@@ -73,9 +73,9 @@ public static class CryptHelper
             Array.Resize(ref inputByteArray, count);
             return inputByteArray;
         }
-        catch
+        catch (Exception e)
         {
-            return cipherText;
+            throw new CryptographicException("CryptHelper.AESDecrypt:" + e.Message, e);
         }
     }
 

@@ -99,7 +99,7 @@ public static class DocumentHelper
         }
         if (charByteCounter > 1)
         {
-            throw new Exception("非预期的byte格式");
+            return false;
         }
         return true;
     }

@@ -324,7 +324,7 @@ public class XChar
             else if (buf[0] >= 0xC0 && buf[0] <= 0xFF) return true;
             else return false;
         }
-        else if (buf.Length == 2)
+        else if (buf.Length == 2 || buf.Length == 3)
         {
             int id = StringHelper.Chinese2Integer(this.Word);
             if (id >= 0x100 && id <= 0x2AF) return true; // 拉丁字母

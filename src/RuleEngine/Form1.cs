@@ -118,8 +118,8 @@ namespace RuleEngine {
 
 		/// <summary>
 		/// Runs on every tick, so each branch below acts on whatever value the page currently
-		/// holds. The value is never cleared here; it changes only when the page writes it or when
-		/// the document is replaced.
+		/// holds. The value changes when the page writes it or when the document is replaced; an
+		/// outside address is cleared before it is navigated to, so a slow load is not restarted.
 		/// </summary>
 		private void timer1_Tick(object sender, EventArgs e) {
 
@@ -150,6 +150,7 @@ namespace RuleEngine {
 				return;
 			} else if (rs.StartsWith("http://")) {
 
+				webBrowser1.Document.GetElementById("result").SetAttribute("value", "");
 				webBrowser1.Navigate(rs);
 
 				button1.Text = "开始";
@@ -362,6 +363,7 @@ namespace RuleEngine {
 
 				Bitmap bmp1 = ShapeImage.LogicFlow(rules, points, s);
 				bmp1.Save(Application.StartupPath + "/Images/" + (m) + ".png", System.Drawing.Imaging.ImageFormat.Png);
+				bmp1.Dispose();
 				sb.AppendLine("<img id=\"flow_graph\" name=\"flow_graph\" src=\"file:///" + Application.StartupPath.Replace("\\", "/") + "/Images/" + (m) + ".png\" border=\"0\" style=\"display:;\">");
 
 				m++;
@@ -458,6 +460,7 @@ namespace RuleEngine {
 			Bitmap bmp2 = ShapeImage.LogicFlow(rules, null, si.Name);
 			// The single graph always goes to 0.png, separate from BianZheng's 1.png and up.
 			bmp2.Save(Application.StartupPath + "/Images/0.png", System.Drawing.Imaging.ImageFormat.Png);
+			bmp2.Dispose();
 			sb.AppendLine("<img id=\"flow_graph\" name=\"flow_graph\" src=\"file:///" + Application.StartupPath.Replace("\\", "/") + "/Images/0.png\" border=\"0\" style=\"display:;\">");
 
 			sb.AppendLine("</div>");
@@ -564,7 +567,7 @@ sb.AppendLine("　　《中医之星》是示例科技研制的计算机辅助�
 sb.AppendLine("　　怎么依据成百上千的症状表现，推理出对应的证候？一般的推理机可以解决一些问题，但又远远不够。因为，症状的描述未必准确，证候也未必全部出现相应的症状，因此需要“模糊推理”。然而，某些辨证，实际上并不能仅仅依靠“RETE推理算法”和“模糊推理”，只有“直觉推理”才能比较好地解决这些核心的问题。中医之星&copy;是基于坚实的、体系化的中医知识，整合“RETE推理算法”、“模糊推理”、“直觉推理”而开发的，适合进行中医证候辨证的专家系统。中医之星&copy;软件研发，让我们深刻体会到了专家系统之难，难在中医知识的积累，难在中医知识的标识化整理。中医之星&copy;既可以单机运行，也可以安装在诊所、医院或研究所的服务器上成为“中医辅助辨证系统”（限院校版本）。<br>");
 sb.AppendLine("<br>");
 
-sb.AppendLine("<table width='100%' border=1 bordercolor='#EEEEEE' style='border-collapse:collapse;'");
+sb.AppendLine("<table width='100%' border=1 bordercolor='#EEEEEE' style='border-collapse:collapse;'>");
 sb.AppendLine("<tr style='background-color:#EEEEFF;'>");
 sb.AppendLine("<td colspan='2'>功能</td>");
 sb.AppendLine("<td>个人版</td>");
@@ -698,15 +701,15 @@ sb.AppendLine(XBase.FOOT());
 
 		/// <summary>
 		/// Cancels any request to open a new window and loads the browser's current status text
-		/// into the embedded control instead. The Uri constructor throws if that text is not an
-		/// absolute address.
+		/// into the embedded control instead, when that text is an absolute address.
 		/// </summary>
 		private void webBrowser1_NewWindow(object sender, System.ComponentModel.CancelEventArgs e) {
 
 			e.Cancel = true;
 
 			String programPath = webBrowser1.StatusText;
-			webBrowser1.Url = new Uri(programPath);
+			Uri url;
+			if (Uri.TryCreate(programPath, UriKind.Absolute, out url)) webBrowser1.Url = url;
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -117,6 +118,20 @@ public class FormTests
         foreach (string herb in new[] { "麻黄", "桂枝", "紫苏叶", "荆芥", "防风", "苦杏仁", "桔梗" })
             Assert.Contains("onclick=\"drug('" + herb + "')\"", page);
         Assert.True(File.Exists(Path.Combine(Application.StartupPath, "Images", "0.png")));
+
+        // A root name that the knowledge does not hold is passed over, not drawn as the error image.
+        string root = si.Root;
+        si.Root = root + "；无此证";
+        try
+        {
+            Knowledge.Call(knowledge.Form, "XiJie", Symptoms, "风寒犯肺证");
+        }
+        finally
+        {
+            si.Root = root;
+        }
+        using (Image graph = Image.FromFile(Path.Combine(Application.StartupPath, "Images", "0.png")))
+            Assert.True(graph.Height > 200);
     }
 
     [Fact]
@@ -136,5 +151,6 @@ public class FormTests
 
         Assert.Contains("id=\"result\"", page);
         Assert.Contains("value='http://www.vendor.example'", page);
+        Assert.Contains("style='border-collapse:collapse;'>", page);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
 using System.Text;
 using Xunit;
 
@@ -15,6 +16,7 @@ public class HelperTests
         Assert.False(StringHelper.IsChineseZi("a"));
         Assert.True(new XChar(3, "中").IsAlpha());
         Assert.False(new XChar(1, ",").IsAlpha());
+        Assert.False(new XChar(3, "，").IsAlpha());
 
         int id;
         Assert.Equal("41", StringHelper.ToUnicodeString("A", out id));
@@ -41,8 +43,8 @@ public class HelperTests
 
         Assert.NotEqual(plain, cipher);
         Assert.Equal(plain, CryptHelper.AESDecrypt(cipher, "0123456789abcdef"));
-        Assert.Equal(plain, CryptHelper.AESEncrypt(plain, "short"));
-        Assert.Equal(cipher, CryptHelper.AESDecrypt(cipher, "short"));
+        Assert.Throws<CryptographicException>(() => CryptHelper.AESEncrypt(plain, "short"));
+        Assert.Throws<CryptographicException>(() => CryptHelper.AESDecrypt(cipher, "fedcba9876543210"));
         Assert.Equal("900150983cd24fb0d6963f7d28e17f72", CryptHelper.MD5("abc"));
     }
 

@@ -31,6 +31,13 @@ public class RuleEngineTests
         rules = Rules(x, "咳嗽", "咳痰清稀");
         XFact.Query(ref rules);
         Assert.Equal(new[] { "风寒犯肺证" }, Bound(x));
+
+        // A symptom that no fact holds binds nothing and leaves the later rules to be bound.
+        VarInfo none = new VarInfo("X1", "");
+        x = new VarInfo("X2", "");
+        rules = new List<RuleInfo> { new RuleInfo("R1", none, "有", "无此症状"), new RuleInfo("R2", x, "有", "咳痰清稀") };
+        XFact.Query(ref rules);
+        Assert.Equal(new[] { "风寒犯肺证" }, Bound(x));
     }
 
     [Fact]

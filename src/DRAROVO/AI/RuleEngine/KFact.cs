@@ -71,20 +71,6 @@ namespace DRAROVO.AI.RuleEngine
             if (HashAll[fi.All] != null) return false;
             Items.Add(fi);
             Index(fi);
-            if (predicate == "是")
-            {
-                if (HashEntity[entity] == null)
-                {
-                    List<string> nl = new List<string>();
-                    nl.Add(ability);
-                    HashEntity.Add(entity, nl);
-                }
-                else
-                {
-                    List<string> nl = (List<string>)HashEntity[entity];
-                    nl.Add(ability);
-                }
-            }
             return true;
         }
 
@@ -93,6 +79,20 @@ namespace DRAROVO.AI.RuleEngine
             HashAll.Add(fi.All, fi);
             HashItem[fi.Id] = fi;
             HashAbility[fi.Right] = (HashAbility[fi.Right] == null) ? fi.Id : HashAbility[fi.Right] + KCommon.SplitString + fi.Id;
+            if (fi.Predicate == "是")
+            {
+                if (HashEntity[fi.Entity] == null)
+                {
+                    List<string> nl = new List<string>();
+                    nl.Add(fi.Ability);
+                    HashEntity.Add(fi.Entity, nl);
+                }
+                else
+                {
+                    List<string> nl = (List<string>)HashEntity[fi.Entity];
+                    nl.Add(fi.Ability);
+                }
+            }
         }
 
         private static void BuildMap()
@@ -156,7 +156,7 @@ namespace DRAROVO.AI.RuleEngine
             {
                 if (HashAbility[ri.Right] == null)
                 {
-                    break;
+                    continue;
                 }
                 string right = (string)HashAbility[ri.Right];
                 string[] rights = right.Split(new char[] { KCommon.SplitChar }, StringSplitOptions.RemoveEmptyEntries);
@@ -427,10 +427,12 @@ namespace DRAROVO.AI.RuleEngine
             }
             double wweight;
             wweight = (lst[0].Weight + lst[1].Weight + lst[2].Weight) - (3 * lst[2].Weight * 0.8);
+            if (wweight <= 0) wweight = 1;
             lst[0].Weight = (lst[0].Weight - lst[2].Weight * 0.8) / wweight;
             lst[1].Weight = (lst[1].Weight - lst[2].Weight * 0.8) / wweight;
             lst[2].Weight = (lst[2].Weight - lst[2].Weight * 0.8) / wweight;
             wweight = (lst[3].Weight + lst[4].Weight + lst[5].Weight) - (3 * lst[5].Weight * 0.8);
+            if (wweight <= 0) wweight = 1;
             lst[3].Weight = (lst[3].Weight - lst[5].Weight * 0.8) / wweight;
             lst[4].Weight = (lst[4].Weight - lst[5].Weight * 0.8) / wweight;
             lst[5].Weight = (lst[5].Weight - lst[5].Weight * 0.8) / wweight;

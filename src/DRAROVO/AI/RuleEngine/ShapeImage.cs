@@ -116,6 +116,7 @@ namespace DRAROVO.AI.RuleEngine
                         foreach (string b in roots)
                         {
                             SyndromeInfo bf = XSyndrome.Find(b);
+                            if (bf == null) continue;
                             if (!syn.Exists(p => p.Name == bf.Name))
                             {
                                 syn.Add(bf);
@@ -290,7 +291,7 @@ namespace DRAROVO.AI.RuleEngine
                         f1.BrushColor = Color.BlueViolet;
                         f1.BoardWidth = (float)syt.Weight;
                         f1.Name = "$" + st1.Name + "." + syt.Name + " - " + syt.Name + "$";
-                        f1.Purename = st.Name;
+                        f1.Purename = st1.Name;
                         f1.From = new Point(v2.Location.Left + v2.Location.Width, v2.Location.Top + v2.Location.Height / 2);
                         f1.To = new Point(v1.Location.Left, v1.Location.Top + v1.Location.Height / 2);
                         list.Add(f1);
@@ -317,7 +318,7 @@ namespace DRAROVO.AI.RuleEngine
                             f1.BrushColor = Color.LightGray;
                             f1.BoardWidth = (float)syt.Weight;
                             f1.Name = "$" + v1.Name + " - " + v2.Name + "$";
-                            f1.Purename = st.Name;
+                            f1.Purename = syn[i].Name;
                             f1.From = new Point(v1.Location.Left + v1.Location.Width, v1.Location.Top + v1.Location.Height / 2);
                             f1.To = new Point(v2.Location.Left, v2.Location.Top + v2.Location.Height / 2);
                             list.Add(f1);

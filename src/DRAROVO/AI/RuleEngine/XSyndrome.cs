@@ -69,7 +69,7 @@ namespace DRAROVO.AI.RuleEngine
                 if (i == 0) tag += ".";
             }
 
-            return double.Parse(tag);
+            return double.Parse(tag, System.Globalization.CultureInfo.InvariantCulture);
           }
         }
 
