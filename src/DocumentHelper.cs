@@ -32,10 +32,10 @@ public static class DocumentHelper
     #region GetType
     public static System.Text.Encoding GetType(string FILE_NAME)
     {
-        System.IO.FileStream fs = new System.IO.FileStream(FILE_NAME, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-        System.Text.Encoding t = GetType(fs);
-        fs.Close();
-        return t;
+        using (System.IO.FileStream fs = new System.IO.FileStream(FILE_NAME, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+        {
+            return GetType(fs);
+        }
     }
 
     private static System.Text.Encoding GetType(System.IO.FileStream fs)

@@ -313,9 +313,11 @@ namespace RuleEngine {
 						// The pie shows the weight truncated to a whole percent, so a weight of
 						// 0.736 draws and labels 73%. The pie colour is red, blue or green by
 						// rank.
+						Bitmap pie = ShapeImage.PercentPie((int)(points[k].Weight * 100), (j == 1 ? Color.Red : (j == 2 ? Color.Blue : Color.Green)), 64);
 						sb.AppendLine("<td><img src=\"data:image/png;base64," +
-							ShapeImage.ImageToBase64(ShapeImage.PercentPie((int)(points[k].Weight * 100), (j == 1 ? Color.Red : (j == 2 ? Color.Blue : Color.Green)), 64)) +
+							ShapeImage.ImageToBase64(pie) +
 							"\" style=\"cursor:pointer;\" title=\"可能性为：" + (int)(points[k].Weight * 100) + "%\"></td>");
+						pie.Dispose();
 						sb.AppendLine("<td style=\"text-align:left;\"><u>证候</u>：<b><font style=\"color:" + cls[(i - 1) * 3 + (j - 1)] + "\">" + si.Name + "</font></b> ");
 						if (si.Alias.Length > 0)
 							sb.AppendLine(" （" + si.Alias + "） ");

@@ -53,6 +53,7 @@ namespace DRAROVO.AI.RuleEngine
                     g.DrawPolygon(new Pen(BrushColor), pa);
                     break;
             }
+            rc.Dispose();
         }
     }
 }

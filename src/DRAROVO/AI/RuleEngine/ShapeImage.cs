@@ -70,6 +70,9 @@ namespace DRAROVO.AI.RuleEngine
             SolidBrush objBrush = new SolidBrush(Color.Black);
             SizeF digitSize = objGraphics.MeasureString(digit + "%", textFont);
             objGraphics.DrawString(digit + "%", textFont, objBrush, size / 2 - digitSize.Width / 2, size / 2 - digitSize.Height / 2);
+            textFont.Dispose();
+            objBrush.Dispose();
+            objGraphics.Dispose();
 
             return objBitmap;
         }
@@ -344,6 +347,10 @@ namespace DRAROVO.AI.RuleEngine
                     f.Draw(graphics);
                 }
                 graphics.DrawRectangle(new Pen(Color.LightGray), 0, 0, width - 1, height - 1);
+                fnt.Dispose();
+                fnt1.Dispose();
+                ft.Dispose();
+                graphics.Dispose();
                 return img;
             }
             catch (Exception ex)
@@ -359,6 +366,9 @@ namespace DRAROVO.AI.RuleEngine
                     sb.Append(r1.Name + ",");
                 graphics.DrawString(sb.ToString(), fnt, brush, 0F, 100F);
                 graphics.DrawString("请将该图发给联高软件，谢谢！", fnt, brush, 0F, 140F);
+                fnt.Dispose();
+                brush.Dispose();
+                graphics.Dispose();
                 return img;
             }
         }
