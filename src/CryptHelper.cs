@@ -8,7 +8,7 @@ public static class CryptHelper
     /// <summary>
     /// AES密钥向量
     /// </summary>
-    private static byte[] _aes_key = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+    private static byte[] _aes_iv = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
     /// <summary>
     /// AES加密算法
@@ -20,14 +20,14 @@ public static class CryptHelper
     {
         try
         {
-            SymmetricAlgorithm des = Rijndael.Create();
-            des.Key = Encoding.UTF8.GetBytes(strKey);
-            des.IV = _aes_key;
+            SymmetricAlgorithm aes = Rijndael.Create();
+            aes.Key = Encoding.UTF8.GetBytes(strKey);
+            aes.IV = _aes_iv;
 
             byte[] cipherBytes = null;
             using (MemoryStream ms = new MemoryStream())
             {
-                using (CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write))
+                using (CryptoStream cs = new CryptoStream(ms, aes.CreateEncryptor(), CryptoStreamMode.Write))
                 {
                     cs.Write(inputByteArray, 0, inputByteArray.Length);
                     cs.FlushFinalBlock();
@@ -54,24 +54,24 @@ public static class CryptHelper
     {
         try
         {
-            SymmetricAlgorithm des = Rijndael.Create();
-            des.Key = System.Text.Encoding.UTF8.GetBytes(strKey);
-            des.IV = _aes_key;
+            SymmetricAlgorithm aes = Rijndael.Create();
+            aes.Key = System.Text.Encoding.UTF8.GetBytes(strKey);
+            aes.IV = _aes_iv;
 
-            byte[] inputByteArray = new byte[cipherText.Length];
+            byte[] plainBytes = new byte[cipherText.Length];
             int count = 0;
             using (MemoryStream ms = new MemoryStream(cipherText))
             {
-                using (CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Read))
+                using (CryptoStream cs = new CryptoStream(ms, aes.CreateDecryptor(), CryptoStreamMode.Read))
                 {
                     int n;
-                    while ((n = cs.Read(inputByteArray, count, inputByteArray.Length - count)) > 0) count += n;
+                    while ((n = cs.Read(plainBytes, count, plainBytes.Length - count)) > 0) count += n;
                     cs.Close();
                     ms.Close();
                 }
             }
-            Array.Resize(ref inputByteArray, count);
-            return inputByteArray;
+            Array.Resize(ref plainBytes, count);
+            return plainBytes;
         }
         catch (Exception e)
         {
@@ -88,8 +88,7 @@ public static class CryptHelper
     {
         using (var md5 = System.Security.Cryptography.MD5.Create())
         {
-            string encryptResult = BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(inputString))).Replace("-", "").ToLower();
-            return encryptResult;
+            return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(inputString))).Replace("-", "").ToLower();
         }
     }
 }
