@@ -22,14 +22,14 @@ namespace DRAROVO.AI.RuleEngine
 
         public void Draw(Graphics g)
         {
-            Font rc = new Font("宋体", 10);
-            SizeF sf = g.MeasureString(Purename, rc);
+            Font font = new Font("宋体", 10);
+            SizeF sf = g.MeasureString(Purename, font);
             switch (Type)
             {
                 case NodeStyle.Disease:
                     g.FillEllipse(new SolidBrush(Background), Location);
                     g.DrawEllipse(new Pen(Color.Gray), Location);
-                    g.DrawString(Purename, rc, new SolidBrush(BrushColor), Location.X + Location.Width / 2 - sf.Width / 2, Location.Y + Location.Height / 2 - sf.Height / 2);
+                    g.DrawString(Purename, font, new SolidBrush(BrushColor), Location.X + Location.Width / 2 - sf.Width / 2, Location.Y + Location.Height / 2 - sf.Height / 2);
                     break;
                 case NodeStyle.Link:
                     g.DrawLine(new Pen(BrushColor, BoardWidth), From, To);
@@ -38,7 +38,7 @@ namespace DRAROVO.AI.RuleEngine
                 case NodeStyle.Symptom:
                     g.FillRectangle(new SolidBrush(Background), Location);
                     g.DrawRectangle(new Pen((BrushColor == Color.White) ? Color.Gray : BrushColor, BoardWidth), Location);
-                    g.DrawString(Purename, rc, new SolidBrush(BrushColor), Location.X + Location.Width / 2 - sf.Width / 2, Location.Y + Location.Height / 2 - sf.Height / 2);
+                    g.DrawString(Purename, font, new SolidBrush(BrushColor), Location.X + Location.Width / 2 - sf.Width / 2, Location.Y + Location.Height / 2 - sf.Height / 2);
                     break;
                 case NodeStyle.Arrow:
                     Point[] pa = new Point[3];
@@ -53,7 +53,7 @@ namespace DRAROVO.AI.RuleEngine
                     g.DrawPolygon(new Pen(BrushColor), pa);
                     break;
             }
-            rc.Dispose();
+            font.Dispose();
         }
     }
 }

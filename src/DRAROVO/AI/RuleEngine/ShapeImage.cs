@@ -17,7 +17,7 @@ namespace DRAROVO.AI.RuleEngine
         public static string ImageToBase64(Bitmap bmp)
         {
 
-            string strbaser64 = "";
+            string base64 = "";
             try
             {
                 System.IO.MemoryStream ms = new System.IO.MemoryStream();
@@ -26,13 +26,13 @@ namespace DRAROVO.AI.RuleEngine
                 ms.Position = 0;
                 ms.Read(arr, 0, (int)ms.Length);
                 ms.Close();
-                strbaser64 = Convert.ToBase64String(arr);
+                base64 = Convert.ToBase64String(arr);
             }
             catch (Exception)
             {
                 throw new Exception("Something wrong during convert!");
             }
-            return strbaser64;
+            return base64;
         }
 
         #region 比值函数统计图
@@ -97,7 +97,7 @@ namespace DRAROVO.AI.RuleEngine
                 int hAdd = 10;
                 SyndromeInfo st = XSyndrome.Find(name);
                 List<SyndromeInfo> syn = new List<SyndromeInfo>();
-                Hashtable tl = new Hashtable();
+                Hashtable links = new Hashtable();
                 while (st != null)
                 {
                     if (!syn.Exists(p => p.Name == st.Name))
@@ -108,9 +108,9 @@ namespace DRAROVO.AI.RuleEngine
                     if (parent != null)
                     {
                         string key = st.Name + ":" + parent.Name;
-                        if (tl[key] == null)
+                        if (links[key] == null)
                         {
-                            tl.Add(key, 1);
+                            links.Add(key, 1);
                         }
                     }
                     if (st.Root.Length > 0)
@@ -125,7 +125,7 @@ namespace DRAROVO.AI.RuleEngine
                                 syn.Add(bf);
                                 string key = st.Name + ":" + bf.Name;
 
-                                if (tl[key] == null) tl.Add(key, 2);
+                                if (links[key] == null) links.Add(key, 2);
                                 SyndromeInfo bfp = bf;
                                 while (bfp.RootId.Length > 0)
                                 {
@@ -135,7 +135,7 @@ namespace DRAROVO.AI.RuleEngine
                                     {
                                         syn.Add(bfp);
                                         string skey = bf.Name + ":" + bfp.Name;
-                                        if (tl[skey] == null) tl.Add(skey, 3);
+                                        if (links[skey] == null) links.Add(skey, 3);
                                     }
                                 }
                             }
@@ -174,15 +174,15 @@ namespace DRAROVO.AI.RuleEngine
                 graphics.CompositingQuality = CompositingQuality.HighQuality;
 
                 graphics.Clear(Color.White);
-                int wom = 0;
+                int marks = 0;
                 foreach (SyndromeInfo s1 in XSyndrome.Items)
                 {
                     int xx = r.Next(width - 130) + wAdd;
                     int yyz = r.Next(height - 120) + wAdd + 60;
 
                     graphics.DrawString("中医之星." + s1.Name, new Font("宋体", 15F), new System.Drawing.SolidBrush(Color.FromArgb(240, 240, 241)), xx, yyz);
-                    wom++;
-                    if (wom > 200)
+                    marks++;
+                    if (marks > 200)
                     {
                         break;
                     }
@@ -202,8 +202,7 @@ namespace DRAROVO.AI.RuleEngine
                 List<Flownode> list = new List<Flownode>();
 
                 Hashtable hashNode = new Hashtable();
-                int ydl = 1;
-                Font ft = new Font("宋体", 10F);
+                int level = 1;
                 //节点布局
                 int xnode = wDis / 2 + wAdd;
                 int nodeh = rules.Count * (nodeSymptom.Height + hAdd) - hAdd;
@@ -212,7 +211,7 @@ namespace DRAROVO.AI.RuleEngine
                 foreach (RuleInfo r1 in rules)
                 {
                     Flownode fsz = new Flownode();
-                    fsz.Level = ydl;
+                    fsz.Level = level;
                     fsz.Type = NodeStyle.Symptom;
                     fsz.Location = new Rectangle(xnode - nodeSymptom.Width / 2, nodey - nodeSymptom.Height / 2, nodeSymptom.Width, nodeSymptom.Height);
                     fsz.Name = r1.Ability;
@@ -227,7 +226,7 @@ namespace DRAROVO.AI.RuleEngine
                 foreach (SyndromeInfo st1 in syn)//节点
                 {
                     st = st1;
-                    ydl++;
+                    level++;
                     xnode += wDis;
                     nodey = yy;
                     Flownode fsz = new Flownode();
@@ -261,7 +260,7 @@ namespace DRAROVO.AI.RuleEngine
                     {
                         //放其它节点
                         Flownode fsz1 = new Flownode();
-                        fsz1.Level = ydl;
+                        fsz1.Level = level;
                         fsz1.Type = NodeStyle.Symptom;
                         fsz1.Location = new Rectangle(xnode - nodeSymptom.Width / 2, nodey - nodeSymptom.Height / 2, nodeSymptom.Width, nodeSymptom.Height);
                         fsz1.Name = st.Name + "." + st.Symptoms[s].Name;
@@ -274,7 +273,7 @@ namespace DRAROVO.AI.RuleEngine
                         if (s == w1 / 2 - 1)
                             nodey += nodeSyndrome.Height + hAdd;
                     }
-                    ydl++;
+                    level++;
                 }
                 foreach (SyndromeInfo st1 in syn)//连接线
                 {
@@ -305,7 +304,7 @@ namespace DRAROVO.AI.RuleEngine
                 {
                     for (int j = i + 1; j < syn.Count; j++)
                     {
-                        if (tl[syn[i].Name + ":" + syn[j].Name] == null)
+                        if (links[syn[i].Name + ":" + syn[j].Name] == null)
                             continue;
                         foreach (DetailInfo syt in syn[i].Symptoms)//src
                         {
@@ -349,7 +348,6 @@ namespace DRAROVO.AI.RuleEngine
                 graphics.DrawRectangle(new Pen(Color.LightGray), 0, 0, width - 1, height - 1);
                 fnt.Dispose();
                 fnt1.Dispose();
-                ft.Dispose();
                 graphics.Dispose();
                 return img;
             }
