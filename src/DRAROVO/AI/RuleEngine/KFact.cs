@@ -341,7 +341,7 @@ namespace DRAROVO.AI.RuleEngine
                 pi.Type = (syn.Level <= 5) ? 1 : 2;
                 pi.FactName = syn.Name;
                 string lstsyn = "";
-                int yang = 1;
+                int depth = 1;
                 SyndromeInfo xsyn = syn;
                 while (xsyn != null)
                 {
@@ -351,9 +351,9 @@ namespace DRAROVO.AI.RuleEngine
                         if (his[di.Name] != null)
                         {
                             if (con < 5)
-                                pi.Weight += Math.Pow(0.618, 1 * yang) * di.Weight;
+                                pi.Weight += Math.Pow(0.618, 1 * depth) * di.Weight;
                             else
-                                pi.Weight += Math.Pow(0.618, 2 * yang) * di.Weight;
+                                pi.Weight += Math.Pow(0.618, 2 * depth) * di.Weight;
                             con++;
                         }
                         if (his[xsyn.Name + "." + di.Name] == null)
@@ -363,35 +363,35 @@ namespace DRAROVO.AI.RuleEngine
                         if (his[lstsyn + "." + di.Name] != null)
                         {
                             if (con < 5)
-                                pi.Weight += Math.Pow(0.618, 2 * (yang + 1)) * di.Weight;
+                                pi.Weight += Math.Pow(0.618, 2 * (depth + 1)) * di.Weight;
                             else
-                                pi.Weight += Math.Pow(0.381924, 2 * (yang + 1)) * di.Weight;
+                                pi.Weight += Math.Pow(0.381924, 2 * (depth + 1)) * di.Weight;
                             con++;
                         }
                     }
                     lstsyn = xsyn.Name;
-                    SyndromeInfo nxn = XSyndrome.FindById(xsyn.RootId);
+                    SyndromeInfo parent = XSyndrome.FindById(xsyn.RootId);
                     if (xsyn.Root.Length > 0)
                     {
                         string[] root = xsyn.Root.Split(new char[] { '；' }, StringSplitOptions.RemoveEmptyEntries);
-                        SyndromeInfo nxn2 = XSyndrome.Find(root[0]);
-                        if (nxn == null)
+                        SyndromeInfo firstRoot = XSyndrome.Find(root[0]);
+                        if (parent == null)
                         {
-                            nxn = nxn2;
+                            parent = firstRoot;
                         }
                         else
                         {
-                            if (nxn2 != null)
+                            if (firstRoot != null)
                             {
-                                if (nxn2.IdFloat > nxn.IdFloat)
+                                if (firstRoot.IdFloat > parent.IdFloat)
                                 {
-                                    nxn = nxn2;
+                                    parent = firstRoot;
                                 }
                             }
                         }
                     }
-                    xsyn = nxn;
-                    yang++;
+                    xsyn = parent;
+                    depth++;
                 }
                 syns.Add(pi);
             }

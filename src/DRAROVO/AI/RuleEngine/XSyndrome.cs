@@ -80,7 +80,7 @@ namespace DRAROVO.AI.RuleEngine
             {
                 Hashtable ha = new Hashtable();
 
-                string tp = "浮沉迟数洪细微散虚实滑涩长短弦芤紧缓革牢弱濡伏动促结代疾";
+                string pulses = "浮沉迟数洪细微散虚实滑涩长短弦芤紧缓革牢弱濡伏动促结代疾";
 
                 List<DetailInfo> list = new List<DetailInfo>();
 
@@ -103,7 +103,7 @@ namespace DRAROVO.AI.RuleEngine
                         {
                             string p = t.Substring(i, 1);
 
-                            if(!tp.Contains(p)){
+                            if(!pulses.Contains(p)){
                                 continue; 
                             }
                             
