@@ -16,11 +16,11 @@ public static class DocumentHelper
             throw new Exception("CAN NOT FOUND FILE " + filename);
         }
 
-        System.Text.Encoding endcode = DocumentHelper.GetType(filename);
+        System.Text.Encoding encoding = DocumentHelper.GetType(filename);
 
         try
         {
-            return System.IO.File.ReadAllText(filename, endcode);
+            return System.IO.File.ReadAllText(filename, encoding);
         }
         catch (Exception ex)
         {

@@ -37,18 +37,12 @@ public static class JsonFormater
     /// <returns></returns>
     public static DateTime Double2DateTime(double d)
     {
-        DateTime dt = DateTime.MinValue;
-        dt = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(d);
-        return dt;
+        return TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(d);
     }
     public static double DateTime2Double(DateTime time)
     {
-        double intResult = 0;
         DateTime starttime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        TimeSpan t = (time - starttime);
-        intResult = t.TotalSeconds;
-
-        return intResult;
+        return (time - starttime).TotalSeconds;
     }
 
     public static int MIN_LENGTH = 4;

@@ -175,7 +175,7 @@ public static class StringHelper
     public static int Chinese2Integer(string w)
     {
         int id = 0;
-        var c = ToUnicodeString(w, out id);
+        ToUnicodeString(w, out id);
         return id;
     }
     /// <summary>

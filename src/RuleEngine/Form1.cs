@@ -98,7 +98,6 @@ namespace RuleEngine {
 						.Split(new Char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
 
 					String symptom = tmp[0];
-					String syndrome = tmp.Length > 1 ? tmp[1] : "";
 
 					// Runs inference on every selected symptom and resets the button so the next
 					// click goes back to the picker.
@@ -709,9 +708,8 @@ sb.AppendLine(XBase.FOOT());
 
 			e.Cancel = true;
 
-			String programPath = webBrowser1.StatusText;
 			Uri url;
-			if (Uri.TryCreate(programPath, UriKind.Absolute, out url)) webBrowser1.Url = url;
+			if (Uri.TryCreate(webBrowser1.StatusText, UriKind.Absolute, out url)) webBrowser1.Url = url;
 		}
 
 		/// <summary>

@@ -324,9 +324,7 @@ namespace DRAROVO.AI.RuleEngine
             sb.AppendLine("</table>");
             sb.AppendLine("</div>");
 
-            string html = sb.ToString();
-
-            return html;
+            return sb.ToString();
         }
 
         #endregion
