@@ -228,8 +228,8 @@ public static class StringHelper
         else return false;
     }
 
-    private static string ctx = "。，；：？！”（）〈〉～ａｂｃｄｅｆｇｈｉｊｋｌｍｎｏｐｑｒｓｔｕｖｗｘｙｚＡＢＣＤＥＦＧＨＩＪＫＬＭＮＯＰＱＲＳＴＵＶＷＸＹＺ０１２３４５６７８９";
-    private static string etx = ".,;:?!\"()<>~abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+    private static string fullWidth = "。，；：？！”（）〈〉～ａｂｃｄｅｆｇｈｉｊｋｌｍｎｏｐｑｒｓｔｕｖｗｘｙｚＡＢＣＤＥＦＧＨＩＪＫＬＭＮＯＰＱＲＳＴＵＶＷＸＹＺ０１２３４５６７８９";
+    private static string halfWidth = ".,;:?!\"()<>~abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
 
 
     /// <summary>
@@ -239,18 +239,18 @@ public static class StringHelper
     /// <returns>转换后字符串</returns>
     public static string Banjiao2Quanjiao(string buf)
     {
-        for (int i = 0; i < StringHelper.etx.Length; i++)
+        for (int i = 0; i < StringHelper.halfWidth.Length; i++)
         {
-            buf = buf.Replace(StringHelper.etx.Substring(i, 1), StringHelper.ctx.Substring(i, 1));
+            buf = buf.Replace(StringHelper.halfWidth.Substring(i, 1), StringHelper.fullWidth.Substring(i, 1));
         }
 
         return buf;
     }
     public static string Quanjiao2Banjiao(string buf)
     {
-        for (int i = 0; i < StringHelper.ctx.Length; i++)
+        for (int i = 0; i < StringHelper.fullWidth.Length; i++)
         {
-            buf = buf.Replace(StringHelper.ctx.Substring(i, 1), StringHelper.etx.Substring(i, 1));
+            buf = buf.Replace(StringHelper.fullWidth.Substring(i, 1), StringHelper.halfWidth.Substring(i, 1));
         }
 
         return buf;
@@ -262,9 +262,9 @@ public static class StringHelper
     /// <returns></returns>
     public static string QJ2BJ(string buf)
     {
-        for (int i = 12; i < StringHelper.ctx.Length; i++)
+        for (int i = 12; i < StringHelper.fullWidth.Length; i++)
         {
-            buf = buf.Replace(StringHelper.ctx.Substring(i, 1), StringHelper.etx.Substring(i, 1));
+            buf = buf.Replace(StringHelper.fullWidth.Substring(i, 1), StringHelper.halfWidth.Substring(i, 1));
         }
 
         return buf;

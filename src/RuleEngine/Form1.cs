@@ -498,17 +498,17 @@ namespace RuleEngine {
 
 			String[] tmp = t.Split(new Char[] { '；' }, StringSplitOptions.RemoveEmptyEntries);
 
-			foreach (String ctx in tmp){
+			foreach (String principle in tmp){
 
-				List<String> dmrs = XDrug.FindFunction(ctx);
+				List<String> drugs = XDrug.FindFunction(principle);
 
-				if (dmrs.Count > 0){
+				if (drugs.Count > 0){
 
-					sb.AppendLine("<b>" + ctx + "</b> -- ");
+					sb.AppendLine("<b>" + principle + "</b> -- ");
 
 					int i=0;
 
-					foreach (String drug in dmrs){
+					foreach (String drug in drugs){
 
 						// The first five herbs of a principle always appear. Later ones appear
 						// only when XBase.Rand(10) returns more than 5, so the list beyond five
